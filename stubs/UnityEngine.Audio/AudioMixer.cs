@@ -1,0 +1,12 @@
+// Stand-in for Unity's AudioMixer: an asset that stores exposed float parameters by name.
+using System.Collections.Generic;
+
+namespace UnityEngine.Audio
+{
+	public class AudioMixer : Object
+	{
+		readonly Dictionary<string, float> m_Values = new Dictionary<string, float>();
+		public bool SetFloat(string name, float value) { m_Values[name] = value; return true; }
+		public bool GetFloat(string name, out float value) => m_Values.TryGetValue(name, out value);
+	}
+}
