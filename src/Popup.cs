@@ -47,6 +47,7 @@ public class Popup : BehaviourSingleton<Popup>, IPointerDownHandler
 	{
 		BehaviourSingleton<Directives>.instance.DirectivePublishedEvent += AddDirective;
 		BehaviourSingleton<MailboxController>.instance.OnNewMail += NewMail;
+		BehaviourSingleton<QuestManager>.instance.QuestChangedEvent += q => { m_Quests.Add(q); Hide(); };
 		m_InitalPos = transform.localPosition;
 		foreach (var view in GetComponentsInChildren<PopupView>(true))
 			view.gameObject.SetActive(false);

@@ -43,7 +43,7 @@ public class RaportWindow : DropHandler<DossierItem>
 		{
 			m_DirectivesList.options.Add(new DropdownEx.OptionData(dir.number.ToString()));
 			var val =new DropdownEx.OptionData(Misc.ToString(dir.Date));
-			if (!m_DatesList.options.Contains(val))
+			if (!m_DatesList.options.Exists(o => o.text == val.text))
 				m_DatesList.options.Add(val);
 		}
 		m_ItemsList.SetDataSource<DossierForbiddenItemView, DossierItem>(m_Items, (view, item) => {

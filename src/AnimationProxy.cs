@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Sits on the animated child; Player.Dead disables it with the animation.
+public class AnimationProxy : MonoBehaviour
+{
+}

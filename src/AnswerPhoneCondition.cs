@@ -1,0 +1,7 @@
+public class AnswerPhoneCondition : QuestCondition
+{
+	public override int Check(object[] args)
+	{
+		return -1;
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class DossierItem
+{
+	public Npc Npc;
+	public InventoryItemBase Item;
+}

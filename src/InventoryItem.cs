@@ -1,0 +1,4 @@
+public class InventoryItem : InventoryItemBase
+{
+	public string Description;
+}

@@ -1,0 +1,4 @@
+public class InventoryItemMoney : InventoryItemBase
+{
+	public int Nominal;
+}

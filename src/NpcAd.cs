@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class NpcAd
+{
+	public Npc[] Npc;
+	public bool rented;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class NpcJob : ScriptableObject
+{
+	public int SreId;
+}

@@ -1,0 +1,6 @@
+public enum ObservableCollectionEvent
+{
+	Add,
+	Remove,
+	Clear
+}

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+
+public class QuestManager : BehaviourSingleton<QuestManager>
+{
+	public static string ActiveQuest = string.Empty;
+
+	public List<Quest> m_Quests = new List<Quest>();
+
+	public event Action<Quest> QuestChangedEvent;
+
+	void Start()
+	{
+		UpdateActiveQuest();
+	}
+
+	public void InvokeCondition<T>(params object[] args) where T : QuestCondition
+	{
+		foreach (var quest in m_Quests)
+		{
+			if (!quest.active || quest.complete)
+				continue;
+			bool changed = false;
+			foreach (var condition in quest.Conditions)
+			{
+				if (!(condition is T) || condition.IsMet)
+					continue;
+				int delta = condition.Check(args);
+				condition.Count += delta;
+				changed |= delta != 0;
+			}
+			if (!changed)
+				continue;
+			quest.complete = quest.Conditions.TrueForAll(c => c.IsMet);
+			UpdateActiveQuest();
+			if (QuestChangedEvent != null)
+				QuestChangedEvent(quest);
+		}
+	}
+
+	private void UpdateActiveQuest()
+	{
+		ActiveQuest = string.Empty;
+		foreach (var quest in m_Quests)
+			if (quest.active && !quest.complete)
+			{
+				ActiveQuest = quest.Header;
+				return;
+			}
+	}
+}

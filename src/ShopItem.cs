@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class ShopItem
+{
+	public string m_Name;
+}
