@@ -180,21 +180,28 @@ namespace UnityEngine
 			}
 		}
 
-		// The object at a name path from its root ("a/b/c"), inactive ones too, in the loaded scenes and the kept one.
+		// The object at a name path from its root ("a/b/c"), inactive ones too, in the loaded scenes and the kept one;
+		// "row#2" is the third of the siblings named "row".
 		public static GameObject Find(string path)
 		{
-			var parts = path.Split(new[] { '/' }, 2);
-			foreach (var s in SceneManager.Loaded)
-				foreach (var r in s.roots)
-					if (r.name == parts[0])
-					{
-						var t = parts.Length == 1 ? r : r.Find(parts[1]);
-						if (t is not null) return t.gameObject;
-					}
-			return null;
+			List<Transform> level = SceneManager.Loaded.SelectMany(s => s.roots).ToList();
+			Transform t = null;
+			foreach (var part in path.Split('/'))
+			{
+				int hash = part.LastIndexOf('#'), n = 0;
+				string name = hash < 0 || !int.TryParse(part.Substring(hash + 1), out n) ? part : part.Substring(0, hash);
+				if ((t = level.Where(c => c.name == name).ElementAtOrDefault(hash < 0 ? 0 : n)) is null) return null;
+				level = t.m_Children;
+			}
+			return t?.gameObject;
 		}
 
-		public static string Path(GameObject go) => go.transform.parent is null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name;
+		public static string Path(GameObject go)
+		{
+			var t = go.transform;
+			int n = t.Siblings.TakeWhile(c => c != t).Count(c => c.name == t.name);
+			return (t.parent is null ? "" : Path(t.parent.gameObject) + "/") + go.name + (n > 0 ? "#" + n : "");
+		}
 
 		// For tests: destroys every object and clears the stand-in's state; registered scene builders stay.
 		public static void Reset()
