@@ -34,6 +34,7 @@ public class ProfilesWindow : MonoBehaviour
 	{
 		List.Clear();
 		var ProfManager = SaveLoadManager.GetProfileManager();                                 
+		ProfManager.ReadProfileInfo();
 		currentProfiles = ProfManager.GetProfiles();
 
 		int someInt = 0;
@@ -83,9 +84,9 @@ public class ProfilesWindow : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The current selection is shifted down before deletion so that it keeps pointing at the same
-	/// profile after indices above the deleted one move down. For example, current 3, deleting 1:
-	/// select 2.
+	/// The current selection is shifted down before deletion and selected after it, so that it keeps
+	/// pointing at the same profile after indices above the deleted one move down. For example,
+	/// current 3, deleting 1: select 2.
 	/// </summary>
 	public void RealDeletionOfProfile()
 	{
@@ -99,9 +100,9 @@ public class ProfilesWindow : MonoBehaviour
 			currentSelected = Mathf.Clamp(currentSelected, 0, currentProfiles.Count);
 		}
 
-		SelectProfile();
-
 		ProfManager.DeleteProfile(candadateForDeletion);
+
+		SelectProfile();
 
 		Reload();
 	}
