@@ -906,15 +906,15 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
         {
             if (_action.BlockClicks) UnlockMovement();
 
+            // On a normal finish the cancel handler is removed so a later CancelAction (also the
+            // one of a callback that finds the action unavailable) does not unlock a second time.
+            m_CancelCallback -= cancelCallback;
+
             if (_callback != null)
                 _callback();
 
             if (_action.Callback != null)
                 _action.Callback.StateCallback(PlayerActionCallback.State.Finished);
-
-            // On a normal finish the cancel handler is removed so a later CancelAction does not
-            // report a cancel for an action that already finished.
-            m_CancelCallback -= cancelCallback;
         };
 
         if (_action.BlockClicks) LockMovement();

@@ -44,7 +44,7 @@ public class RentWindow : MonoBehaviour
 	{
 		bool enabled = Ads.valuesCount > 0;
 		RentButton.interactable = enabled;
-		RentButton.GetComponentInChildren<Text>().color = enabled ? NormalTextColor : DisabledTextColor;
+		RentButton.GetComponentInChildren<Text>(true).color = enabled ? NormalTextColor : DisabledTextColor;
 	}
 
 	/// <summary>

@@ -13,6 +13,8 @@ namespace Spine
 	public class Skeleton
 	{
 		public ExposedList<Slot> drawOrder = new ExposedList<Slot>();
+		// [host] `inspect` shows the draw order's attachments and their renderer objects.
+		public override string ToString() => "[" + string.Join(", ", Array.ConvertAll(drawOrder.Items[..drawOrder.Count], s => s.attachment)) + "]";
 	}
 
 	public class ExposedList<T>
@@ -41,23 +43,27 @@ namespace Spine
 	{
 		public RegionAttachment(string name) : base(name) { }
 		public object RendererObject { get; set; }
+		public override string ToString() => Name + ": " + RendererObject;
 	}
 
 	public class MeshAttachment : Attachment
 	{
 		public MeshAttachment(string name) : base(name) { }
 		public object RendererObject { get; set; }
+		public override string ToString() => Name + ": " + RendererObject;
 	}
 
 	public class SkinnedMeshAttachment : Attachment
 	{
 		public SkinnedMeshAttachment(string name) : base(name) { }
 		public object RendererObject { get; set; }
+		public override string ToString() => Name + ": " + RendererObject;
 	}
 
 	public class AtlasRegion
 	{
 		public AtlasPage page;
+		public override string ToString() => "region of " + page.rendererObject;
 	}
 
 	public class AtlasPage

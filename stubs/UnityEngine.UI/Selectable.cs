@@ -41,7 +41,8 @@ namespace UnityEngine.UI
 
 		void IPointerClickHandler.OnPointerClick(PointerEventData eventData)
 		{
-			if (Clickable && !(m_IsOn && group && !group.allowSwitchOff)) isOn = !m_IsOn;
+			if (!Clickable) return;
+			if (m_IsOn && group && !group.allowSwitchOff) m_OnValueChanged.Invoke(true); else isOn = !m_IsOn;
 		}
 	}
 

@@ -211,6 +211,7 @@ namespace UnityEngine
 			Object.s_All.Clear();
 			Object.s_ToDestroy.Clear();
 			Coroutine.s_All.Clear();
+			Yarn.Unity.Example.ExampleDialogueUI.ClearEvents();
 			Physics.s_Inside.Clear();
 			SceneManager.Reset();
 			QualitySettings.Reset();

@@ -74,6 +74,7 @@ namespace Yarn.Unity.Example
 	public class ExampleDialogueUI : DialogueUIBehaviour
 	{
 		public static event Action<string, string[]> CommandEvent;
+		internal static void ClearEvents() => CommandEvent = null;
 		public GameObject dialogueContainer;
 		public Text lineText;
 		public Button continueButton;
