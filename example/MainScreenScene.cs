@@ -71,7 +71,7 @@ Ivan: Come again.
 		foreach (var item in new InventoryItemBase[] { wrench, camera, tap, poster }) cabinet.Inventory.Add(item);
 		var wardrobe = Props("wardrobe", apt2.transform, 20, 14, search, installTap);
 		foreach (var item in new InventoryItemBase[] { money, watch, Item<InventoryItem>("radio", 40), Item<InventoryItem>("ring", 50), Item<InventoryItem>("vase", 20) }) wardrobe.Inventory.Add(item);
-		Props("table", apt1.transform, 15, 7, search, Act("repair", new Player.Repair(), State.Search, 1, wrench), installTap).Broke = true;
+		Props("table", apt1.transform, 15, 7, search, Act("repair", new Player.Repair(), State.Search, 1, wrench), installTap).gameObject.AddComponent<BrokenAtStart>();
 		var box = Props("box", world, 2, 11, search, Act("remove_box", new Player.RemoveBox(), State.Search, 1)); box.Inventory.Add(Item<InventoryItem>("newspaper", 0));
 		Spot("camera_spot", apt2.transform, 16, 17, Act("install_camera", new Player.InstallCamera(), State.InstallingCamera, 1, camera),
 			Act("uninstall_camera", new Player.UninstallCamera(), State.InstallingCamera, 1)).AddComponent<CameraDeviceController>();
@@ -266,4 +266,10 @@ Ivan: Come again.
 		Set(overrides, "_skeletonRenderer", renderer); Set(overrides, "_originalMaterial", atlas);
 		Set(overrides, "_materialOverrides", new[] { new SpineOverrideAtlasMaterials.AttachmentMaterialOverrides { AttachmentName = "head", OverrideMaterial = new Material { name = "head_glow" } } });
 	}
+}
+
+// A scene script on a prop that starts broken: on the first Update, after every Start made the broke icon, it breaks the prop the game's way.
+public class BrokenAtStart : MonoBehaviour
+{
+	void Update() { GetComponent<SearchableProps>().DoBroke(); Destroy(this); }
 }
