@@ -1,6 +1,9 @@
 // The start: registers the scenes Unity would load, then runs the stand-in host on typed commands.
 using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -12,6 +15,15 @@ public static class Program
 		// (ApplicationData is empty unless its folder exists.)
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "home")).FullName);
 		RegisterScenes();
+		// End of input quits sooner than a user could close the game: first SaveThread (a foreground thread) ends the save it writes.
+		Application.quitHandler = () =>
+		{
+			object saver = typeof(SaveLoadManager).GetField("m_SaveThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+			var thread = (Thread)saver.GetType().GetField("m_Thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(saver);
+			var tasks = (ICollection)saver.GetType().GetField("m_Tasks", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(saver);
+			while (tasks.Count > 0 || (thread.ThreadState & ThreadState.WaitSleepJoin) == 0) Thread.Sleep(10);
+			Environment.Exit(0);
+		};
 		Host.Run(Console.In, Console.Out);
 	}
 
