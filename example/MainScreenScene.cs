@@ -60,9 +60,7 @@ Ivan: Come again.
 		var olga = Person("olga", apt1.transform, 20, 4, 38, "female", job);
 		var petr = Person("petr", world, 30, 10, 29, "male", job);
 		ivan.SaleItems.Add(vodka, 3); ivan.SaleItems.Add(cigarettes, 5); ivan.SaleItems.Add(leaflet);
-		apt1.roomers = new[] { ivan, olga }; apt1.rented = true;
-		foreach (var npc in apt1.roomers) { npc.apartment = apt1; npc.CurrentAction = apt1; }
-		apt1.GetComponentInChildren<Door>().Settlers = 2;
+		apt1.Rent(new[] { ivan, olga });
 		apt1.transform.Find("label/rent_button").gameObject.SetActive(false);
 
 		var search = Act("search", new Player.Search(), State.Search, 1);

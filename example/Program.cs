@@ -18,13 +18,19 @@ public static class Program
 		// End of input quits sooner than a user could close the game: first SaveThread (a foreground thread) ends the save it writes.
 		Application.quitHandler = () =>
 		{
-			object saver = typeof(SaveLoadManager).GetField("m_SaveThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-			var thread = (Thread)saver.GetType().GetField("m_Thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(saver);
-			var tasks = (ICollection)saver.GetType().GetField("m_Tasks", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(saver);
+			var thread = SaveThreadField<Thread>("m_Thread");
+			var tasks = SaveThreadField<ICollection>("m_Tasks");
 			while (tasks.Count > 0 || (thread.ThreadState & ThreadState.WaitSleepJoin) == 0) Thread.Sleep(10);
 			Environment.Exit(0);
 		};
 		Host.Run(Console.In, Console.Out);
+	}
+
+	// A field of SaveLoadManager's SaveThread (the game keeps it private); the tests reach its thread too.
+	public static T SaveThreadField<T>(string name)
+	{
+		object saver = typeof(SaveLoadManager).GetField("m_SaveThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		return (T)saver.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(saver);
 	}
 
 	public static void RegisterScenes()

@@ -51,11 +51,6 @@ public class ObservableList<T> : IEnumerable<T>
 		return m_Items.IndexOf(item);
 	}
 
-	public bool Contains(T item)
-	{
-		return m_Items.Contains(item);
-	}
-
 	public void Clear()
 	{
 		T[] items = m_Items.ToArray();

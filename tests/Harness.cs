@@ -1,7 +1,6 @@
 // The shared test setup (DESIGN §6): one world, run one test at a time, each on a fresh main menu and saves folder.
 using System;
 using System.IO;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -15,8 +14,7 @@ public abstract class Harness
 	{
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", NewFolder());
 		// SaveThread's thread never ends: as a background thread it lets the test process end.
-		object saver = typeof(SaveLoadManager).GetField("m_SaveThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		((Thread)saver.GetType().GetField("m_Thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(saver)).IsBackground = true;
+		Program.SaveThreadField<Thread>("m_Thread").IsBackground = true;
 		Application.quitHandler = () => { };
 		Program.RegisterScenes();
 	}
