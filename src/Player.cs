@@ -244,8 +244,8 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
         m_GlobalStealedItems++;
         m_DailyStealedItems++;
 
-        // m_LastTarget is the prop the current action walked to; it is cleared by CancelAction, so
-        // TakeItem relies on being called while that action is still in effect.
+        // m_LastTarget is the prop the current action walked to; CancelAction clears it and, through
+        // Search's cancel callback, closes the props window, so TakeItem runs only while it is set.
         SearchableProps props = m_LastTarget.GetComponent<SearchableProps>();
 
         if (!m_Apartment.SomethingLost.Contains(props))
@@ -1551,7 +1551,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
                 {
                     search.Search();
                 });
-            });
+            }, () => SceneGui.instance.ClosePropsInventory());
         }
     }
 

@@ -18,7 +18,7 @@ public class PropsTests : Harness
 
 	static void Rent2() => Run("click world/apartment_2/label/rent_button", "click gui/rent/rent_button", "click gui/rent/close");
 
-	// Job 13: search lists, take moves; money turns into blackmail money after 0.5 s; occupied+locked: only FullAccess goes.
+	// Job 13: search lists, take moves, walking off closes the list; money turns into blackmail money after 0.5 s; occupied+locked: only FullAccess goes.
 	[Fact]
 	public void SearchTakeAndMoney()
 	{
@@ -28,6 +28,8 @@ public class PropsTests : Harness
 		Take("wrench");
 		Assert.NotNull(Held("wrench"));
 		Assert.False(Get<SearchableProps>("world/cabinet").Inventory.Contains(Held("wrench")));
+		Run("tap 8 10");
+		Assert.False(Find("gui/props").activeSelf);
 
 		Act(20, 14, "search", 12);
 		Take("money");
