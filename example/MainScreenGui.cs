@@ -100,7 +100,7 @@ public static partial class MainScreenScene
 		var g = gui.transform;
 
 		// HUD.
-		var funds = B.Add<Funds>("funds", g);
+		var funds = B.Saved<Funds>(B.Node("funds", g), "funds");
 		funds.money = 100; funds.m_MoneyText = B.Text("money", funds.transform);
 		var status = B.Text("status", g).gameObject;
 		status.AddComponent<LocalizedText>().m_Key = "$status_on_duty"; B.Saved<SaveLoadText>(status, "status_text");

@@ -71,10 +71,10 @@ Ivan: Come again.
 		foreach (var item in new InventoryItemBase[] { money, watch, Item<InventoryItem>("radio", 40), Item<InventoryItem>("ring", 50), Item<InventoryItem>("vase", 20) }) wardrobe.Inventory.Add(item);
 		Props("table", apt1.transform, 15, 7, search, Act("repair", new Player.Repair(), State.Search, 1, wrench), installTap).gameObject.AddComponent<BrokenAtStart>();
 		var box = Props("box", world, 2, 11, search, Act("remove_box", new Player.RemoveBox(), State.Search, 1)); box.Inventory.Add(Item<InventoryItem>("newspaper", 0));
-		Spot("camera_spot", apt2.transform, 16, 17, Act("install_camera", new Player.InstallCamera(), State.InstallingCamera, 1, camera),
-			Act("uninstall_camera", new Player.UninstallCamera(), State.InstallingCamera, 1)).AddComponent<CameraDeviceController>();
-		Spot("poster_spot", world, 2, 7, Act("add_poster", new Player.AddPoster(), State.IdleOrWalk, 1, poster),
-			Act("remove_poster", new Player.RemovePoster(), State.IdleOrWalk, 1)).AddComponent<PosterController>().m_Poster = Item<InventoryItemFurniture>("old_poster", 0);
+		B.Saved<CameraDeviceController>(Spot("camera_spot", apt2.transform, 16, 17, Act("install_camera", new Player.InstallCamera(), State.InstallingCamera, 1, camera),
+			Act("uninstall_camera", new Player.UninstallCamera(), State.InstallingCamera, 1)), "camera_spot");
+		B.Saved<PosterController>(Spot("poster_spot", world, 2, 7, Act("add_poster", new Player.AddPoster(), State.IdleOrWalk, 1, poster),
+			Act("remove_poster", new Player.RemovePoster(), State.IdleOrWalk, 1)), "poster_spot").m_Poster = Item<InventoryItemFurniture>("old_poster", 0);
 		Spot("worktable", world, 8, 1, Act("open_worktable", new Player.OpenWorktable(), State.Seat, 0.5f));
 
 		var mailbox = Spot("mailbox", world, 2, 15, Act("open_mailbox", new Player.OpenMailbox(), State.IdleOrWalk, 0.5f));
@@ -85,7 +85,7 @@ Ivan: Come again.
 		var letters = B.Add<MailboxWindow>("window", mailbox.transform, false);
 		letters.m_Letters = B.Text("letters", letters.transform); Close(letters.transform, letters, "Close");
 
-		var phone = Spot("phone", world, 6, 19, Act("call", new Player.Callphone(), State.IdleOrWalk, 0.5f)).AddComponent<Npc>();
+		var phone = B.Saved<Npc>(Spot("phone", world, 6, 19, Act("call", new Player.Callphone(), State.IdleOrWalk, 0.5f)), "phone");
 		phone.gameObject.AddComponent<SpyPhone>();
 		phone.Data = Data("phone", 50, "male"); phone.DialogId = "phone_call";
 		var agit = B.Saved<SaveLoadAgitMachine>(B.Node("agit_machine", world), "agit_machine");
@@ -100,13 +100,14 @@ Ivan: Come again.
 		var quest = new Quest { Header = "$quest_neighbours", Description = "$quest_neighbours_text", Giver = ivan.Data, active = true };
 		quest.Conditions.AddRange(new QuestCondition[] { new TalkNpcCondition { Npc = ivan, Type = TalkNpcCondition.TalkType.BeginDialog },
 			new SearchApartmentCondition { Apartment = apt2 }, new GetToInventoryObjectCondition { Item = "wrench" } });
-		B.Add<QuestManager>("quests", game).m_Quests.Add(quest);
-		var directives = B.Add<Directives>("directives", game).m_Directives;
+		B.Saved<QuestManager>(B.Node("quests", game), "quests").m_Quests.Add(quest);
+		var directives = B.Saved<Directives>(B.Node("directives", game), "directives").m_Directives;
 		directives.Add(new Directive { number = 1, Day = 1, Text = "$directive_1", ForbiddenItems = new[] { "vodka" } });
 		directives.Add(new Directive { number = 2, Day = 2, Text = "$directive_2", ForbiddenItems = new[] { "leaflet" } });
-		B.Add<MailboxController>("mail", game).m_Letters.Add(new MailboxController.Letter { Day = 1, Text = "$letter_1" });
-		B.Add<NPCRespawnController>("respawn", game).ads.Add(new NpcAd { Npc = new[] { petr } });
-		B.Add<ReportChecker>("reports", game).m_Apartments = new[] { apt1, apt2 };
+		var mail = B.Saved<MailboxController>(B.Node("mail", game), "mail").m_Letters;
+		mail.Add(new MailboxController.Letter { Day = 1, Text = "$letter_1" }); mail.Add(new MailboxController.Letter { Day = 2, Text = "$letter_2" });
+		B.Saved<NPCRespawnController>(B.Node("respawn", game), "respawn").ads.Add(new NpcAd { Npc = new[] { petr } });
+		B.Saved<ReportChecker>(B.Node("reports", game), "reports").m_Apartments = new[] { apt1, apt2 };
 		B.Add<Police>("police", game).PlayerEscortAction = new PlayerAction { Name = "escort", BlockClicks = true };
 		var music = B.Add<MusicPlayer>("music", game);
 		(music.m_Alarm = B.Add<AudioSource>("alarm", music.transform)).clip = new AudioClip { name = "alarm" };
@@ -197,7 +198,7 @@ Ivan: Come again.
 		var go = At(name, s_World, 17, y, false);
 		go.tag = "Apartment"; go.layer = NoRaycast;
 		B.Box(go, new Vector3(10, 9, 4), true);
-		var apartment = go.AddComponent<Apartment>();
+		var apartment = B.Saved<Apartment>(go, name);
 		var zone = B.Add<DarkZoneGameplay>("dark_zone", go.transform);
 		zone.m_Zone = B.Node("shade", zone.transform, false);
 		B.Saved<SaveLoadGameObject>(zone.m_Zone, name + "_shade");
@@ -241,7 +242,7 @@ Ivan: Come again.
 		go.AddComponent<NavMeshAgent>(); go.AddComponent<AudioSource>();
 		Animated(go);
 		Way("way_point_left", go.transform, x - 1.5f, y); Way("way_point_right", go.transform, x + 1.5f, y);
-		var npc = go.AddComponent<Npc>();
+		var npc = B.Saved<Npc>(go, name);
 		npc.Data = Data(name, age, voice); npc.Job = job;
 		npc.m_Thought = B.Add<Image>("thought", go.transform, false);
 		return npc;

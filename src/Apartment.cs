@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public class Apartment : MonoBehaviour
+public class Apartment : MonoBehaviour, SaveLoadHandler
 {
 	public Npc[] roomers = new Npc[0];
 	public bool rented;
@@ -10,6 +10,37 @@ public class Apartment : MonoBehaviour
 	[HideInInspector] public bool Access;
 	[HideInInspector] public Transform Target;
 	[HideInInspector] public List<SearchableProps> SomethingLost = new List<SearchableProps>();
+
+	void SaveLoadHandler.OnSave(Queue<object> data)
+	{
+		data.Enqueue(roomers.Length);
+		foreach (Npc npc in roomers)
+			data.Enqueue(npc.gameObject.GetUID());
+	}
+
+	// The scene's roomers live here already: those rented in play move in again.
+	void SaveLoadHandler.OnLoad(Queue<object> data)
+	{
+		var npcs = new List<Npc>();
+		for (int n = (int)data.Dequeue(); n > 0; n--)
+		{
+			Npc npc = Npc.FindByUID((string)data.Dequeue());
+			if (System.Array.IndexOf(roomers, npc) < 0)
+				npcs.Add(npc);
+		}
+		if (npcs.Count > 0)
+			Rent(npcs.ToArray());
+	}
+
+	string SaveLoadHandler.HandlerID()
+	{
+		return gameObject.GetUID();
+	}
+
+	void Awake()
+	{
+		this.Handle();
+	}
 
 	// The roomers at home: busy with their apartment.
 	public List<Npc> GetBoundedNpcs()

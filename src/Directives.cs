@@ -1,12 +1,41 @@
 using System;
 using System.Collections.Generic;
 
-public class Directives : BehaviourSingleton<Directives>
+public class Directives : BehaviourSingleton<Directives>, SaveLoadHandler
 {
 	public List<Directive> m_Directives = new List<Directive>();
 	public List<Directive> publishedDirectives = new List<Directive>();
 
 	public event Action<Directive> DirectivePublishedEvent;
+
+	void SaveLoadHandler.OnSave(Queue<object> data)
+	{
+		data.Enqueue(publishedDirectives.Count);
+		foreach (var dir in publishedDirectives)
+			data.Enqueue(m_Directives.IndexOf(dir));
+	}
+
+	void SaveLoadHandler.OnLoad(Queue<object> data)
+	{
+		// The fresh scene's first day has published its own directives already: the saved ones replace them.
+		publishedDirectives.Clear();
+		for (int n = (int)data.Dequeue(); n > 0; n--)
+		{
+			var dir = m_Directives[(int)data.Dequeue()];
+			dir.active = true;
+			publishedDirectives.Add(dir);
+		}
+	}
+
+	string SaveLoadHandler.HandlerID()
+	{
+		return gameObject.GetUID();
+	}
+
+	void Awake()
+	{
+		this.Handle();
+	}
 
 	void Start()
 	{

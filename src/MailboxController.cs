@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-public class MailboxController : BehaviourSingleton<MailboxController>
+public class MailboxController : BehaviourSingleton<MailboxController>, SaveLoadHandler
 {
 	[Serializable]
 	public class Letter
@@ -14,6 +14,30 @@ public class MailboxController : BehaviourSingleton<MailboxController>
 	public List<Letter> delivered = new List<Letter>();
 
 	public event Action OnNewMail;
+
+	void SaveLoadHandler.OnSave(Queue<object> data)
+	{
+		data.Enqueue(delivered.Count);
+		foreach (var letter in delivered)
+			data.Enqueue(m_Letters.IndexOf(letter));
+	}
+
+	void SaveLoadHandler.OnLoad(Queue<object> data)
+	{
+		delivered.Clear();
+		for (int n = (int)data.Dequeue(); n > 0; n--)
+			delivered.Add(m_Letters[(int)data.Dequeue()]);
+	}
+
+	string SaveLoadHandler.HandlerID()
+	{
+		return gameObject.GetUID();
+	}
+
+	void Awake()
+	{
+		this.Handle();
+	}
 
 	void Start()
 	{

@@ -1,7 +1,8 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class Npc : MonoBehaviour
+public class Npc : MonoBehaviour, SaveLoadHandler
 {
 	public NpcData Data;
 	public NpcJob Job;
@@ -13,6 +14,37 @@ public class Npc : MonoBehaviour
 
 	private bool m_Paused;
 	private Transform m_Target;
+
+	void SaveLoadHandler.OnSave(Queue<object> data)
+	{
+		SaleItems.OnSave(data);
+	}
+
+	void SaveLoadHandler.OnLoad(Queue<object> data)
+	{
+		SaleItems.OnLoad(data);
+	}
+
+	string SaveLoadHandler.HandlerID()
+	{
+		return gameObject.GetUID();
+	}
+
+	void Awake()
+	{
+		this.Handle();
+	}
+
+	// The scene's NPC whose UniqueId is uid: saved data names NPCs so.
+	public static Npc FindByUID(string uid)
+	{
+		foreach (Npc npc in FindObjectsOfType<Npc>())
+		{
+			if (npc.gameObject.GetUID() == uid)
+				return npc;
+		}
+		return null;
+	}
 
 	public string GetName()
 	{

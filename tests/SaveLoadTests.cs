@@ -79,7 +79,8 @@ public class SaveLoadTests : Harness
 		var meta = new SaveLoadData(files[0]);
 		Assert.Equal(("2.1", "$quest_neighbours", files[1], 0), (meta.version, meta.name, meta.file, meta.mode));
 		Assert.NotEmpty(meta.preview);
-		Assert.Equal(new[] { "Componentsmailbox", "agit_machine", "apartment_1_shade", "apartment_2_shade", "box", "cabinet", "end_game", "mailbox", "player", "status_text", "table", "time", "wardrobe" },
+		Assert.Equal(new[] { "Componentsmailbox", "agit_machine", "apartment_1", "apartment_1_shade", "apartment_2", "apartment_2_shade", "box", "cabinet", "camera_spot", "directives",
+			"end_game", "funds", "ivan", "mail", "mailbox", "olga", "petr", "phone", "player", "poster_spot", "quests", "reports", "respawn", "status_text", "table", "time", "wardrobe" },
 			Read(files[1]).Keys.OrderBy(k => k, StringComparer.Ordinal));
 		Assert.All(Find("SaveLoadController/AutoSave").GetComponentsInChildren<Animator>(), a => Assert.Contains("play", a.triggers));
 		Save();
@@ -102,7 +103,8 @@ public class SaveLoadTests : Harness
 		Assert.True(Find("world/cabinet").activeSelf);
 	}
 
-	// Job 8 rule: every handler gets its values back in order: a save right after loading equals the save loaded, though the game changed in between.
+	// Job 8 rule: every handler gets its values back in order: a save right after loading equals the save loaded, though the game changed in between;
+	// funds, quest, renting, report, directives, mail, camera, poster and an NPC's stock come back as play left them.
 	[Fact]
 	public void LoadGivesEveryHandlerItsValues()
 	{
@@ -128,12 +130,35 @@ public class SaveLoadTests : Harness
 		var agit = Get<SaveLoadAgitMachine>("world/agit_machine");
 		agit.Props.enabled = agit.Npc.enabled = agit.NpcCollider.enabled = false;
 		Get<EndGameController>("game/end").Death();
+		Run("click world/apartment_2/label/rent_button", "click gui/rent/rent_button");
+		Funds.instance.AddDialogueMoney(150); Funds.instance.AddDialogueSP(5);
+		var quest = QuestManager.instance.m_Quests[0];
+		quest.active = false; quest.complete = true; quest.Conditions[1].Count = 0; QuestManager.ActiveQuest = "";
+		var ivan = Get<Npc>("world/apartment_1/ivan");
+		ReportChecker.instance.AddRaport(new Raport(ivan, "$department", 0, 1, "01.03.1984", new[] { Dossier.instance.m_Evidence[0] }));
+		Directives.instance.publishedDirectives.Add(Directives.instance.m_Directives[1]);
+		MailboxController.instance.delivered.Add(MailboxController.instance.m_Letters[1]);
+		Get<CameraDeviceController>("world/apartment_2/camera_spot").SetCamera((InventoryItemSpyDevice)InventoryItemBase.FindItem("spy_camera"));
+		Get<PosterController>("world/poster_spot").AddPoster((InventoryItemFurniture)InventoryItemBase.FindItem("poster"));
+		ivan.SaleItems.Find("vodka").RemCount(1);
 		Save();
 		string saved = File.ReadAllText(Data());
 		Run("wait 2");
 		Find("world/box").SetActive(true);
 		Slc.LoadAutoSave();
 		while (Find("SaveLoadController/LoadScreen").activeSelf) Host.Frame();
+		Assert.Equal((250, 5, "250"), (Funds.instance.money, Funds.instance.statePoints, Get<Text>("gui/funds/money").text));
+		quest = QuestManager.instance.m_Quests[0];
+		Assert.Equal((false, true, 0, ""), (quest.active, quest.complete, quest.Conditions[1].Count, QuestManager.ActiveQuest));
+		var (flat, petr) = (Get<Apartment>("world/apartment_2"), Get<Npc>("world/petr"));
+		Assert.Equal((petr, flat, true, 1), (Assert.Single(flat.roomers), petr.apartment, flat.rented, Get<Door>("world/apartment_2/door").Settlers));
+		Assert.Empty(NPCRespawnController.instance.ads);
+		var report = Assert.Single(ReportChecker.instance.raports);
+		Assert.Equal((Get<Npc>("world/apartment_1/ivan"), true, "vodka"), (report.npc, report.right, report.items[0].Item.name));
+		Assert.Equal(new[] { 1, 2 }, Directives.instance.publishedDirectives.Select(d => d.number));
+		Assert.Equal(2, MailboxController.instance.delivered.Count);
+		Assert.Equal((1, "poster"), (Get<CameraDeviceController>("world/apartment_2/camera_spot").CurrentLevel(), Get<PosterController>("world/poster_spot").m_Poster.name));
+		Assert.Equal(2, Get<Npc>("world/apartment_1/ivan").SaleItems.Find("vodka").count);
 		Save();
 		Assert.Equal(saved, File.ReadAllText(Data()));
 	}
