@@ -79,7 +79,8 @@ Ivan: Come again.
 
 		var mailbox = Spot("mailbox", world, 2, 15, Act("open_mailbox", new Player.OpenMailbox(), State.IdleOrWalk, 0.5f));
 		var animator = mailbox.AddComponent<Animator>();
-		animator.SetBool("has_mail", false); animator.SetInteger("letters", 0); animator.SetFloat("shake", 0.25f);
+		// Its controller's parameters (the stand-in declares each as it is first set), a trigger among them.
+		animator.SetBool("has_mail", false); animator.SetInteger("letters", 0); animator.SetFloat("shake", 0.25f); animator.SetTrigger("open");
 		B.Saved<SaveLoadAnimator>(mailbox, "mailbox");
 		mailbox.AddComponent<SaveLoadComponents>().ComponentsNames = new[] { "Animator", "BoxCollider" };
 		var letters = B.Add<MailboxWindow>("window", mailbox.transform, false);
@@ -250,7 +251,7 @@ Ivan: Come again.
 
 	static AtlasRegion Region(Material material) { return new AtlasRegion { page = new AtlasPage { rendererObject = material } }; }
 
-	// A Spine figure whose draw order holds a region, a mesh and a skinned mesh attachment; the head gets an override material.
+	// A Spine figure whose slots (in setup and draw order alike) hold a region, a mesh and a skinned mesh attachment; the head gets an override material.
 	static void Figure()
 	{
 		var go = At("spine_figure", s_World, 30, 2, false);
@@ -261,6 +262,7 @@ Ivan: Come again.
 		draw.Add(new Slot { attachment = new RegionAttachment("head") { RendererObject = Region(atlas) } });
 		draw.Add(new Slot { attachment = new MeshAttachment("coat") { RendererObject = Region(atlas) } });
 		draw.Add(new Slot { attachment = new SkinnedMeshAttachment("cape") { RendererObject = Region(atlas) } });
+		for (int i = 0; i < draw.Count; i++) renderer.skeleton.slots.Add(draw.Items[i]);
 		var overrides = go.AddComponent<SpineOverrideAtlasMaterials>();
 		Set(overrides, "_skeletonRenderer", renderer); Set(overrides, "_originalMaterial", atlas);
 		Set(overrides, "_materialOverrides", new[] { new SpineOverrideAtlasMaterials.AttachmentMaterialOverrides { AttachmentName = "head", OverrideMaterial = new Material { name = "head_glow" } } });

@@ -15,7 +15,7 @@ public static class Program
 		// (ApplicationData is empty unless its folder exists.)
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "home")).FullName);
 		RegisterScenes();
-		// End of input quits sooner than a user could close the game: first SaveThread (a foreground thread) ends the save it writes.
+		// End of input quits sooner than a user could close the game: first SaveThread (a background thread) ends the save it writes.
 		Application.quitHandler = () =>
 		{
 			var thread = SaveThreadField<Thread>("m_Thread");

@@ -54,7 +54,7 @@ public class NewProfileWindow : MonoBehaviour {
 	/// </summary>
 	public void CreateProfile()
 	{
-		var CreateField = ProfileNameField.GetComponent<Text>();
+		var CreateField = ProfileNameField.GetComponent<InputField>();
 		
 		if (CreateField.text != string.Empty)
 		{

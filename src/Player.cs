@@ -494,11 +494,11 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
         // to those; with no match the unnamed list is used.
         if (!string.IsNullOrEmpty(_waypoint_name))
         {
-            result.AddRange(_obj.GetComponentsInChildren<WayPoint>(true));
+            var named = _obj.GetComponentsInChildren<WayPoint>(true).Where(p).ToList();
 
-            if (result.Any(p))
+            if (named.Count > 0)
             {
-                result = result.Where(p).ToList();
+                result = named;
             }
         }
 
@@ -919,7 +919,9 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 
         if (_action.BlockClicks) LockMovement();
 
-        Action
+        // A destination that fails schedules nothing, so the action is cancelled at once and its
+        // lock released; else no click could ever release it.
+        if (!Action
             (_target,
              _action.Action,
              _action.State,
@@ -929,7 +931,11 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
              _action.CompleteAudio,
              start_callback,
              finishCallback,
-             _action.Waypoint);
+             _action.Waypoint))
+        {
+            cancelCallback();
+            return;
+        }
 
         m_Guilty = _action.Guilty;
 
@@ -943,9 +949,9 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
     /// <summary>
     /// Walks to the target, then on arrival switches to the _action state, plays audio and runs the
     /// start callback; after _duration seconds Update invokes the finish part, which sets _state.
-    /// If the destination fails, nothing is scheduled.
+    /// If the destination fails, nothing is scheduled and it returns false.
     /// </summary>
-    void Action
+    bool Action
      (Transform _target,
       ActivityState _action,
       ActivityState _state            = ActivityState.IdleOrWalk,
@@ -984,7 +990,11 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
                     if (_finish_callback != null) _finish_callback();
                 };
             };
+
+            return true;
         }
+
+        return false;
     }
 
     /// <summary>

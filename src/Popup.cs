@@ -116,7 +116,7 @@ public class Popup : BehaviourSingleton<Popup>, IPointerDownHandler
 		if (m_State == State.Visible)
 		{
 			m_State = State.Hide;
-			StartCoroutine(Actions.SetAlpha(gameObject, 1f, 0f, 1f, () =>
+			StartCoroutine(Actions.SetAlpha(gameObject, 1f, 0f, m_FadeTime, () =>
 			{
 					m_State = State.Hidden;
 					transform.localPosition = m_InitalPos;

@@ -53,7 +53,18 @@ public class ProfileManager
             {
                 ProfileInfo p = new ProfileInfo();
 
-                string[] lines = System.IO.File.ReadAllLines(dir + "/profile");
+                string[] lines;
+
+                // A folder whose profile file is missing or unreadable is skipped; the rest are still listed.
+                try
+                {
+                    lines = System.IO.File.ReadAllLines(dir + "/profile");
+                }
+                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+                {
+                    Debug.Log(e.Message);
+                    continue;
+                }
 
                 p.name = lines[0];
                 p.folderName = dir;

@@ -47,7 +47,7 @@ public class RenameProfileWindow : MonoBehaviour {
 	/// </summary>
 	public void RenameProfile()
 	{
-		var CreateField = ProfileNameField.GetComponent<UnityEngine.UI.Text>();
+		var CreateField = ProfileNameField.GetComponent<UnityEngine.UI.InputField>();
 		var ProfManager = SaveLoadManager.GetProfileManager();
 
 		if (CreateField.text != string.Empty)

@@ -27,8 +27,10 @@ public class SaveLoadAnimator : MonoBehaviour, SaveLoadHandler
             {
                 data.Enqueue(animator.GetInteger(parameter.name));
             }
-            else if (parameter.type == AnimatorControllerParameterType.Bool)
+            else
             {
+                // Bool, and Trigger: OnLoad reads a value for every parameter, so a trigger writes
+                // its state too (OnLoad does not set triggers).
                 data.Enqueue(animator.GetBool(parameter.name));
             }
         }

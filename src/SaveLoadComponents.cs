@@ -15,6 +15,8 @@ public class SaveLoadComponents : MonoBehaviour
             .Where(c => 
             (c.GetType().GetProperty("enabled") != null) && ComponentsNames.Contains(c.GetType().Name)
             )
+            // One entry per type name (OnLoad gives it to every component of that type): the first one's.
+            .GroupBy(c => c.GetType().Name, (name, same) => same.First())
             .ToDictionary(c => c.GetType().Name, c => (bool)c.GetType().GetProperty("enabled").GetValue(c, new object[0]));
 
         data.Enqueue(dict);

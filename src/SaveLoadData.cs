@@ -42,9 +42,20 @@ public class SaveLoadData
 
             var bf = new BinaryFormatter();
             bf.Binder = new MetaBinder();
-            var file = File.Open(_path, FileMode.Open);
-            var d = bf.Deserialize(file);
-            file.Close();
+            object d = null;
+
+            // A corrupt meta file, or one with a type the binder refuses, makes only this save invalid.
+            using (var file = File.Open(_path, FileMode.Open))
+            {
+                try
+                {
+                    d = bf.Deserialize(file);
+                }
+                catch (SerializationException e)
+                {
+                    Debug.LogError(e.Message);
+                }
+            }
 
             this.Valid = d is object[];
 

@@ -52,8 +52,8 @@ public static class SaveLoadManager
     }
 
     /// <summary>
-    /// Collects every SaveLoadHandler that belongs to a loaded scene, plus the EndGameController,
-    /// with duplicates removed.
+    /// Collects every SaveLoadHandler that belongs to a loaded scene, plus the EndGameController
+    /// when there is one, with duplicates removed.
     /// </summary>
     static IEnumerable<SaveLoadHandler> GetHandlers()
     {
@@ -70,6 +70,7 @@ public static class SaveLoadManager
             .Where(b => (b is SaveLoadHandler) && b.gameObject.scene.rootCount > 0)
             .Select(b => b as SaveLoadHandler)
             .Append(endGameController)
+            .Where(h => h != null)
             .Distinct();
     }
 
@@ -95,7 +96,7 @@ public static class SaveLoadManager
             {
                 SaveLoadComponents componentsSave = (handler as MonoBehaviour).GetComponent<SaveLoadComponents>();
 
-                if (componentsSave)
+                if (componentsSave && !objects.ContainsKey(handler.HandlerID()))
                 {
                     Queue<object> componentQueue = new Queue<object>();
                     componentsSave.OnSave(componentQueue);
@@ -236,6 +237,12 @@ public static class SaveLoadManager
     {
         if (!File.Exists(meta.file))
         {
+            // Nothing is loaded, but the caller's callback still runs (it hides the loading screen).
+            if (callback != null)
+            {
+                callback();
+            }
+
             yield break;
         }
 
@@ -254,14 +261,13 @@ public static class SaveLoadManager
 
         var values = new Dictionary<string, Queue<object>>();
 
-        StreamReader file = new StreamReader(meta.file);
+        using (StreamReader file = new StreamReader(meta.file))
+        {
+            fsData data = fsJsonParser.Parse(file.ReadToEnd());
 
-        fsData data = fsJsonParser.Parse(file.ReadToEnd());
-
-        fsSerializer serializer = new fsSerializer();
-        serializer.TryDeserialize<Dictionary<string, Queue<object>>>(data, ref values);
-
-        file.Close();
+            fsSerializer serializer = new fsSerializer();
+            serializer.TryDeserialize<Dictionary<string, Queue<object>>>(data, ref values);
+        }
 
         foreach (SaveLoadHandler h in GetHandlers())
         {

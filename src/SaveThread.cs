@@ -30,6 +30,8 @@ public class SaveThread
     public SaveThread()
     {
         m_Thread = new Thread(ThreadBody);
+        // A background thread, so that its endless wait does not keep the application from quitting.
+        m_Thread.IsBackground = true;
         m_Thread.Start();
     }
 
@@ -96,20 +98,18 @@ public class SaveThread
         SaveLoadData save = new SaveLoadData(task.SaveName, data, task.Screenshot, task.Mode);
 
         BinaryFormatter binaryFormatter = new BinaryFormatter();
-        FileStream file = File.Create(meta);
-
         // Metadata is written with BinaryFormatter; the object data is written as compact JSON in
         // a separate file.
-        binaryFormatter.Serialize(file, save.GetMeta());
+        using (FileStream file = File.Create(meta))
+        {
+            binaryFormatter.Serialize(file, save.GetMeta());
+        }
 
-        file.Close();
-
-        StreamWriter stream = new StreamWriter(data);
-
-        fsData serializeData;
-        m_Serializer.TrySerialize<Dictionary<string, Queue<object>>>(task.Objects, out serializeData);
-        fsJsonPrinter.CompressedJson(serializeData, stream);
-
-        stream.Close();
+        using (StreamWriter stream = new StreamWriter(data))
+        {
+            fsData serializeData;
+            m_Serializer.TrySerialize<Dictionary<string, Queue<object>>>(task.Objects, out serializeData);
+            fsJsonPrinter.CompressedJson(serializeData, stream);
+        }
     }
 }

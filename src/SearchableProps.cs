@@ -38,7 +38,7 @@ public class SearchableProps : BaseBehaviour, IPointerEnterHandler, IPointerExit
 		gameObject.SetActive((bool)data.Dequeue());
 		Broke = (bool)data.Dequeue();
         // Load may run before Start creates the icon, so it can still be null here; Start then
-        // creates it hidden.
+        // creates it shown when Broke is set.
         if (m_BrokeIcon != null) m_BrokeIcon.SetActive(Broke);
 		GetComponent<Collider>().enabled = (bool)data.Dequeue();
 		Inventory.OnLoad(data);
@@ -66,7 +66,7 @@ public class SearchableProps : BaseBehaviour, IPointerEnterHandler, IPointerExit
             var t = transform.FindChild("gui_point");
             m_BrokeIcon = (Instantiate(BalanceSingleton<GameSettings>.instance.m_BrokeIcon) as UnityEngine.UI.Image).gameObject;
             IconsLayer.instance.AddIcon(m_BrokeIcon.transform as RectTransform, t == null ? transform : t);
-            m_BrokeIcon.SetActive(false);
+            m_BrokeIcon.SetActive(Broke);
         }
     }
 

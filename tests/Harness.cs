@@ -1,7 +1,6 @@
 // The shared test setup (DESIGN §6): one world, run one test at a time, each on a fresh main menu and saves folder.
 using System;
 using System.IO;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -13,8 +12,6 @@ public abstract class Harness
 	static Harness()
 	{
 		Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", NewFolder());
-		// SaveThread's thread never ends: as a background thread it lets the test process end.
-		Program.SaveThreadField<Thread>("m_Thread").IsBackground = true;
 		Application.quitHandler = () => { };
 		Program.RegisterScenes();
 	}

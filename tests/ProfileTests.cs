@@ -63,13 +63,15 @@ public class ProfileTests : Harness
 		Assert.Single(Directory.GetDirectories(SaveLoadManager.m_Path));
 	}
 
-	// Job 2: the list shows every profile (newest first); a clicked row becomes current and the window closes.
+	// Job 2: the list shows every profile (newest first), past a folder without a profile file; a clicked row becomes current and the window closes.
 	[Fact]
 	public void ChosenRowBecomesCurrent()
 	{
 		Create("Alice", "Bob");
+		Directory.CreateDirectory(SaveLoadManager.m_Path + "stray");
 		Run("click menu/profiles");
 		Assert.Equal(new[] { "Bob", "Alice" }, Names());
+		Directory.Delete(SaveLoadManager.m_Path + "stray");
 		Run($"click {Rows}2");
 		Assert.Equal(new[] { "Alice", "current" }, FileOf("Alice"));
 		Assert.Equal(new[] { "Bob" }, FileOf("Bob"));

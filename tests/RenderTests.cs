@@ -15,7 +15,7 @@ public class RenderTests : Harness
 		Assert.Contains("skeleton = [head: region of head_glow (UnityEngine.Material), coat: region of atlas (UnityEngine.Material), cape: region of atlas", Run("inspect world/spine_figure"));
 	}
 
-	// Job 21: rebuilt only when the draw order's count changes, else reapplied only with _updateEachFrame; meshes only with renderMeshes.
+	// Job 21: rebuilt only when the slot count changes, else reapplied only with _updateEachFrame, to each slot's own attachment; meshes only with renderMeshes.
 	[Fact]
 	public void OverridesRebuildOnCountChangeAndSkipMeshes()
 	{
@@ -33,7 +33,8 @@ public class RenderTests : Harness
 		skeleton.renderMeshes = false;
 		coat.RendererObject = mine;
 		var hat = new RegionAttachment("hat") { RendererObject = mine };
-		draw.Add(new Slot { attachment = hat });
+		var hatSlot = new Slot { attachment = hat };
+		draw.Add(hatSlot); skeleton.skeleton.slots.Add(hatSlot);
 		Host.Frame();
 		Assert.Same(mine, coat.RendererObject);
 		Assert.Equal(("head: region of head_glow (UnityEngine.Material)", "hat: region of atlas (UnityEngine.Material)"), (head.ToString(), hat.ToString()));
@@ -44,6 +45,11 @@ public class RenderTests : Harness
 		head.RendererObject = mine;
 		Host.Frame();
 		Assert.Same(applied, head.RendererObject);
+
+		var hatRegion = hat.RendererObject;
+		(draw.Items[0], draw.Items[3]) = (draw.Items[3], draw.Items[0]);
+		Host.Frame();
+		Assert.Equal((applied, hatRegion), (head.RendererObject, hat.RendererObject));
 	}
 
 	// Job 22: the particles keep simulating by unscaled time while the game is paused.

@@ -126,6 +126,7 @@ public class SaveLoadTests : Harness
 		var mailbox = Get<Animator>("world/mailbox");
 		mailbox.SetFloat("shake", 0.75f); mailbox.SetInteger("letters", 3); mailbox.SetBool("has_mail", true);
 		mailbox.enabled = Get<BoxCollider>("world/mailbox").enabled = false;
+		Find("world/mailbox").AddComponent<BoxCollider>();
 		Get<LocalizedText>("gui/status").text = "$status_off_duty";
 		var agit = Get<SaveLoadAgitMachine>("world/agit_machine");
 		agit.Props.enabled = agit.Npc.enabled = agit.NpcCollider.enabled = false;
@@ -146,7 +147,7 @@ public class SaveLoadTests : Harness
 		Run("wait 2");
 		Find("world/box").SetActive(true);
 		Slc.LoadAutoSave();
-		while (Find("SaveLoadController/LoadScreen").activeSelf) Host.Frame();
+		for (int i = 0; i < 30 && Find("SaveLoadController/LoadScreen").activeSelf; i++) Host.Frame();
 		Assert.Equal((250, 5, "250"), (Funds.instance.money, Funds.instance.statePoints, Get<Text>("gui/funds/money").text));
 		quest = QuestManager.instance.m_Quests[0];
 		Assert.Equal((false, true, 0, ""), (quest.active, quest.complete, quest.Conditions[1].Count, QuestManager.ActiveQuest));
@@ -179,7 +180,8 @@ public class SaveLoadTests : Harness
 		Assert.Equal(6, Read(Data())["box"].Count);
 	}
 
-	// Job 8 rules: GetSaves lists valid saves of the current profile, newest first, leaves out an unknown version, moves stray .save/.jpg to OldSaves; Load(meta) without its data file does nothing.
+	// Job 8 rules: GetSaves lists valid saves of the current profile, newest first, leaves out an unknown version and a corrupt meta file, moves stray .save/.jpg to OldSaves;
+	// Load(meta) without its data file loads nothing and hides the loading screen.
 	[Fact]
 	public void GetSavesRules()
 	{
@@ -193,9 +195,10 @@ public class SaveLoadTests : Harness
 		Save();
 		File.WriteAllText(Dir + "/a.save", "");
 		File.WriteAllText(Dir + "/a.jpg", "");
+		File.WriteAllText(Dir + "/corrupt.bin", "garbage");
 		SaveLoadData[] saves = SaveLoadManager.GetSaves();
 		Assert.Equal(new[] { 1, 0 }, saves.Select(s => s.mode));
-		Assert.Equal(3, Directory.GetFiles(Dir, "*.bin").Length);
+		Assert.Equal(4, Directory.GetFiles(Dir, "*.bin").Length);
 		string old = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/PelbeVik/Company/Game/OldSaves/";
 		Assert.True(File.Exists(old + "a.save") && File.Exists(old + "a.jpg") && !File.Exists(Dir + "/a.save") && !File.Exists(Dir + "/a.jpg"));
 
@@ -205,6 +208,8 @@ public class SaveLoadTests : Harness
 		Run("wait 1");
 		Assert.Same(world, Find("world"));
 		Assert.Equal(2, settings.CURRENT_MODE);
+		Assert.False(Find("SaveLoadController/LoadScreen").activeSelf);
+		Assert.DoesNotContain(-80f, Volumes());
 
 		SaveLoadManager.GetProfileManager().CreateProfile("Bob");
 		Assert.Empty(SaveLoadManager.GetSaves());

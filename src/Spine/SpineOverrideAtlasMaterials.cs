@@ -42,20 +42,22 @@ namespace Spine
             if (_skeletonRenderer == null  ||  _skeletonRenderer.skeleton == null)
                 return;
 
-            ExposedList<Slot> drawOrder = _skeletonRenderer.skeleton.drawOrder;
+            // Overrides are kept per slot in the skeleton's slot order, which animations leave as it
+            // is (they reorder only the draw order).
+            ExposedList<Slot> slots = _skeletonRenderer.skeleton.slots;
 
-            // The overrides are rebuilt whenever the draw order's slot count changes; otherwise
-            // they are reapplied only when _updateEachFrame is set.
-            var attachmentOverridesCreated = _attachmentOverrides == null || _attachmentOverrides.Length != drawOrder.Count;
+            // The overrides are rebuilt whenever the slot count changes; otherwise they are
+            // reapplied only when _updateEachFrame is set.
+            var attachmentOverridesCreated = _attachmentOverrides == null || _attachmentOverrides.Length != slots.Count;
 
             if (attachmentOverridesCreated)
-                _attachmentOverrides = new AttachmentOverride[drawOrder.Count];
+                _attachmentOverrides = new AttachmentOverride[slots.Count];
             else if (!_updateEachFrame)
                 return;
                
-            for (int i = 0; i < drawOrder.Count; i++)
+            for (int i = 0; i < slots.Count; i++)
             {
-                Slot slot = drawOrder.Items[i];
+                Slot slot = slots.Items[i];
                 Attachment attachment = slot.attachment;
 
                 if (!attachmentOverridesCreated)

@@ -12,7 +12,8 @@ namespace Spine
 
 	public class Skeleton
 	{
-		public ExposedList<Slot> drawOrder = new ExposedList<Slot>();
+		// The same slots: slots in setup order, drawOrder in the order they are drawn.
+		public ExposedList<Slot> slots = new ExposedList<Slot>(), drawOrder = new ExposedList<Slot>();
 		// [host] `inspect` shows the draw order's attachments and their renderer objects.
 		public override string ToString() => "[" + string.Join(", ", Array.ConvertAll(drawOrder.Items[..drawOrder.Count], s => s.attachment)) + "]";
 	}

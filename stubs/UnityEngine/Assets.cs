@@ -11,7 +11,7 @@ namespace UnityEngine
 		public override string ToString() => name + "=" + Mathf.F(m_Value);
 	}
 
-	// Parameters are created as they are first set; triggers are only recorded ([host] triggers).
+	// Parameters are created as they are first set; a trigger stays set, and is recorded ([host] triggers).
 	public sealed class Animator : Behaviour
 	{
 		readonly List<AnimatorControllerParameter> m_Parameters = new List<AnimatorControllerParameter>();
@@ -35,7 +35,7 @@ namespace UnityEngine
 		public float GetFloat(string name) => Value(name);
 		public int GetInteger(string name) => (int)Value(name);
 		public bool GetBool(string name) => Value(name) != 0;
-		public void SetTrigger(string name) => triggers.Add(name);
+		public void SetTrigger(string name) { triggers.Add(name); Parameter(name, AnimatorControllerParameterType.Trigger).m_Value = 1; }
 	}
 
 	public sealed class ParticleSystem : Component

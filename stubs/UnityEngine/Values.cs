@@ -117,7 +117,7 @@ namespace UnityEngine
 	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 	public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
 	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-	public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4 }
+	public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute { public RequireComponent(Type requiredComponent) { } }
