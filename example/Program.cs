@@ -26,8 +26,8 @@ public static class Program
 		Host.Run(Console.In, Console.Out);
 	}
 
-	// A field of SaveLoadManager's SaveThread (the game keeps it private); the tests reach its thread too.
-	public static T SaveThreadField<T>(string name)
+	// A field of SaveLoadManager's SaveThread (the game keeps it private).
+	static T SaveThreadField<T>(string name)
 	{
 		object saver = typeof(SaveLoadManager).GetField("m_SaveThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		return (T)saver.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(saver);
