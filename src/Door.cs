@@ -140,7 +140,7 @@ public class Door : MonoBehaviour
                         m_CancelCallback = null;
                     }
 
-                    ActionAudioPlayer.PlayActionAudio(m_Source[0], OpenSound.Data as ActionAudio, 0, 0);
+                    ActionAudioPlayer.PlayActionAudio(m_Source[0], OpenSound.Data, 0, 0);
                 }
             }
         }
@@ -190,7 +190,7 @@ public class Door : MonoBehaviour
 
                 // The close sound is delayed by CloseDelay to match when the door starts to swing
                 // shut.
-                ActionAudioPlayer.PlayActionAudio(m_Source[1], CloseSound.Data as ActionAudio, m_Delay, 0);
+                ActionAudioPlayer.PlayActionAudio(m_Source[1], CloseSound.Data, m_Delay, 0);
             }
         }
     }

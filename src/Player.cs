@@ -1316,7 +1316,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
             }
             else
             {
-                Funds.instance.AddDialogueMoney((int)value);
+                Funds.instance.AddDialogueMoney(value);
             }
         }
         else if (command.Equals("state_points") && (args.Length >= 1))
@@ -1329,7 +1329,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
             }
             else
             {
-                Funds.instance.AddDialogueSP((int)value);
+                Funds.instance.AddDialogueSP(value);
             }
         }
         else if (command.Equals("nopenalties"))

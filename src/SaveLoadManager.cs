@@ -198,7 +198,7 @@ public static class SaveLoadManager
             // Keeps only .save and .jpg files that no valid save refers to as its meta or data
             // path.
             string[] oldFiles = Directory.GetFiles(profile.folderName)
-                .Where(f => (f.EndsWith(".save") || f.EndsWith(".jpg")) && (data.FirstOrDefault(d => d.path == f || (d as SaveLoadData).file == f) == null))
+                .Where(f => (f.EndsWith(".save") || f.EndsWith(".jpg")) && (data.FirstOrDefault(d => d.path == f || d.file == f) == null))
                 .ToArray();
 
             if (oldFiles.Length > 0)

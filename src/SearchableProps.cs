@@ -64,7 +64,7 @@ public class SearchableProps : BaseBehaviour, IPointerEnterHandler, IPointerExit
         if (m_BrokeIcon == null)
         {
             var t = transform.FindChild("gui_point");
-            m_BrokeIcon = (Instantiate(BalanceSingleton<GameSettings>.instance.m_BrokeIcon) as UnityEngine.UI.Image).gameObject;
+            m_BrokeIcon = Instantiate(BalanceSingleton<GameSettings>.instance.m_BrokeIcon).gameObject;
             IconsLayer.instance.AddIcon(m_BrokeIcon.transform as RectTransform, t == null ? transform : t);
             m_BrokeIcon.SetActive(Broke);
         }
