@@ -30,7 +30,7 @@ public class Door : MonoBehaviour
     private float m_Delay;
     private Collider m_DoorCollider;
     private Collider m_OpenedDoorCollider;
-    private Vector3 m_PeepConeDump;
+    private Vector3 m_PeepConeTargetScale;
     private Vector3 m_PeepConeScale;
     private AudioSource[] m_Source;
     [HideInInspector] public int Settlers;
@@ -84,12 +84,12 @@ public class Door : MonoBehaviour
             DoorMesh.transform.eulerAngles = new Vector3(0, angle, 0);
 
             // Layer 2 is Unity's Ignore Raycast layer, so an open door stops catching raycasts.
-            bool val = DoorMesh.transform.eulerAngles.magnitude > 0.1;
-            m_DoorCollider.gameObject.layer = val ? 2 : 0;
+            bool opened = DoorMesh.transform.eulerAngles.magnitude > 0.1;
+            m_DoorCollider.gameObject.layer = opened ? 2 : 0;
 
             if (m_OpenedDoorCollider)
             {
-                m_OpenedDoorCollider.enabled = val;
+                m_OpenedDoorCollider.enabled = opened;
             }
         }
 
@@ -97,7 +97,7 @@ public class Door : MonoBehaviour
         {
             // Velocity starts at zero every frame, so SmoothDamp keeps no momentum between frames.
             Vector3 velocity = Vector3.zero;
-            PeepCone.transform.localScale = Vector3.SmoothDamp(PeepCone.transform.localScale, m_PeepConeDump,
+            PeepCone.transform.localScale = Vector3.SmoothDamp(PeepCone.transform.localScale, m_PeepConeTargetScale,
                 ref velocity, PeepSpeed);
         }
     }
@@ -152,7 +152,7 @@ public class Door : MonoBehaviour
         {
             PeepCone.SetActive(true);
             DarkZoneRenderer.instance.NeedRefresh = true;
-            m_PeepConeDump = m_PeepConeScale;
+            m_PeepConeTargetScale = m_PeepConeScale;
             // The cone starts flat and grows back to its full scale in Update.
             PeepCone.transform.localScale = new Vector3(m_PeepConeScale.x, 0.1f, 0.1f);
             m_CancelCallback = _hide_callback;
@@ -165,7 +165,7 @@ public class Door : MonoBehaviour
         {
             PeepCone.SetActive(false);
             DarkZoneRenderer.instance.NeedRefresh = true;
-            m_PeepConeDump = m_PeepConeScale;
+            m_PeepConeTargetScale = m_PeepConeScale;
             PeepCone.transform.localScale = m_PeepConeScale;
             m_CancelCallback = null;
         }

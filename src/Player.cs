@@ -193,7 +193,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 
         // The daily steal counter resets at each day start; the global counter persists until a
         // penalty clears it.
-        TimeManager.instance.DayStartedEvent += (int time) =>
+        TimeManager.instance.DayStartedEvent += (int day) =>
         {
             m_DailyStealedItems = 0;
         };
@@ -488,13 +488,13 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
             result = ways;
         }
 
-        Func<WayPoint, bool> p = (wp) => { return wp.name == _waypoint_name; };
+        Func<WayPoint, bool> has_name = (wp) => { return wp.name == _waypoint_name; };
 
         // A requested name also searches inactive waypoints and, if any match, narrows the choice
         // to those; with no match the unnamed list is used.
         if (!string.IsNullOrEmpty(_waypoint_name))
         {
-            var named = _obj.GetComponentsInChildren<WayPoint>(true).Where(p).ToList();
+            var named = _obj.GetComponentsInChildren<WayPoint>(true).Where(has_name).ToList();
 
             if (named.Count > 0)
             {
@@ -583,7 +583,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 
         VignetteAndChromaticAberration vig = Camera.main.GetComponent<VignetteAndChromaticAberration>();
 
-        StartCoroutine(Actions.Lerp(1.0f, 5.0f, 0.5f, (t, f) =>
+        StartCoroutine(Actions.Lerp(1.0f, 5.0f, 0.5f, (t, finished) =>
         {
             if (vig != null)
             {
@@ -591,7 +591,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
                 vig.chromaticAberration = t * 3.0f;
             }
             
-            if (f)
+            if (finished)
             {
                 TimeManager.instance.Pause(true);
             }
@@ -609,7 +609,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
 
         VignetteAndChromaticAberration vig = Camera.main.GetComponent<VignetteAndChromaticAberration>();
 
-        StartCoroutine(Actions.Lerp(5.0f, 1.0f, 0.5f, (t, f) =>
+        StartCoroutine(Actions.Lerp(5.0f, 1.0f, 0.5f, (t, finished) =>
         {
             if (vig != null)
             {
@@ -617,7 +617,7 @@ public class Player : BehaviourSingleton<Player>, SaveLoadHandler
                 vig.chromaticAberration = t * 3.0f;
             }
             
-            if (f)
+            if (finished)
             {
                 TimeManager.instance.Pause(false);
 

@@ -92,8 +92,8 @@ public class Popup : BehaviourSingleton<Popup>, IPointerDownHandler
 			view.OnNewEvent(o);
 
 		var rect = GetComponent<RectTransform>();
-		var view_ = GetComponentInChildren<PopupView>();
-		rect.sizeDelta = view_.size;
+		var shownView = GetComponentInChildren<PopupView>();
+		rect.sizeDelta = shownView.size;
 
 		var newPos = transform.localPosition;
 		newPos.y -= rect.sizeDelta.y;
@@ -102,7 +102,7 @@ public class Popup : BehaviourSingleton<Popup>, IPointerDownHandler
 		{
 			m_State = State.Visible;
 			m_Timer = m_VisibleTime;
-			view_.OnShown();
+			shownView.OnShown();
 		}));
 
 	}

@@ -37,18 +37,18 @@ public class ProfilesWindow : MonoBehaviour
 		ProfManager.ReadProfileInfo();
 		currentProfiles = ProfManager.GetProfiles();
 
-		int someInt = 0;
+		int profileNumber = 0;
 		foreach (var profile in currentProfiles)
 		{
 			GameObject go = List.CreateItem();
 			go.SetActive(true);
-			go.GetComponent<ProfileListElement>().ProfileNumber = someInt; 
+			go.GetComponent<ProfileListElement>().ProfileNumber = profileNumber; 
 
 			var texts = go.GetComponentsInChildren<UnityEngine.UI.Text>(true);
 			foreach (var text in texts)
 				text.text = profile.name;
 
-			someInt++;
+			profileNumber++;
 		}
 
 		// The add button is hidden once there are 15 profiles.

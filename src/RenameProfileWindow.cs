@@ -47,21 +47,21 @@ public class RenameProfileWindow : MonoBehaviour {
 	/// </summary>
 	public void RenameProfile()
 	{
-		var CreateField = ProfileNameField.GetComponent<UnityEngine.UI.InputField>();
+		var RenameField = ProfileNameField.GetComponent<UnityEngine.UI.InputField>();
 		var ProfManager = SaveLoadManager.GetProfileManager();
 
-		if (CreateField.text != string.Empty)
+		if (RenameField.text != string.Empty)
 		{
 			foreach (var profile in ProfManager.GetProfiles())
 			{
-				if (profile.name == CreateField.text)
+				if (profile.name == RenameField.text)
 				{
 					alreadyExistWindow.SetActive(true);
 					return;	
 				}
 			}
 
-			ProfManager.RenameProfile(profileForRename, CreateField.text);
+			ProfManager.RenameProfile(profileForRename, RenameField.text);
 
 			MainMenuWindow MMWindow = GetComponentInParent<MainMenuWindow>();
 			MMWindow.UpdateMainMenuLayout();
