@@ -152,7 +152,7 @@ public class TimeManager : BehaviourSingleton<TimeManager>, SaveLoadHandler
         if (m_PauseCount == 0)
         {
             // A koefficient of 60 turns one real second into 60 game seconds, which is 6e8 ticks.
-            m_Clock = m_Clock.AddTicks((long)(Time.deltaTime * BalanceSingleton<GameSettings>.instance.timeKoefficient * 1E7f));
+            m_Clock = m_Clock.AddTicks((long)(Time.deltaTime * BalanceSingleton<GameSettings>.instance.timeKoefficient * TimeSpan.TicksPerSecond));
 
             if (!dayNow)
             {

@@ -13,7 +13,7 @@ public class ClockPopupTests : Harness
 
 	static bool Shown(string view) => Find("gui/popup/" + view).activeSelf;
 
-	// Job 9: day 1 at the start date's start hour, 60 game s per real s times the scale; day end, then day 2 on the next date.
+	// Day 1 at the start date's start hour, 60 game s per real s times the scale; day end, then day 2 on the next date.
 	[Fact]
 	public void ClockCountsDaysFromTheStartDate()
 	{
@@ -35,7 +35,7 @@ public class ClockPopupTests : Harness
 		Assert.Equal(2, Directives.instance.publishedDirectives.Count);
 	}
 
-	// Job 9: pauses nest and restore the scale at the last release; SpeedUp does nothing while paused.
+	// Pauses nest and restore the scale at the last release; SpeedUp does nothing while paused.
 	[Fact]
 	public void PauseNestsAndBlocksSpeedUp()
 	{
@@ -52,7 +52,7 @@ public class ClockPopupTests : Harness
 		Assert.Equal((false, 10f), (time.paused, Time.timeScale));
 	}
 
-	// Job 9: GameTime whole hours, minutes, real time; RealTime.gameTime; GameTimer fires once at exactly zero, Stop cancels.
+	// GameTime whole hours, minutes, real time; RealTime.gameTime; GameTimer fires once at exactly zero, Stop cancels.
 	[Fact]
 	public void GameTimeAndTimer()
 	{
@@ -72,7 +72,7 @@ public class ClockPopupTests : Harness
 		Assert.Equal(1, runs);
 	}
 
-	// Job 10: the day's directive slides in; its click opens the book at the directives page; the mail follows, stays, fades.
+	// The day's directive slides in; its click opens the book at the directives page; the mail follows, stays, fades.
 	[Fact]
 	public void DirectivePopupOpensTheBookThenMailFollows()
 	{
@@ -90,7 +90,7 @@ public class ClockPopupTests : Harness
 		Assert.Equal(0, Find("gui/popup").transform.localPosition.y);
 	}
 
-	// Job 10: a quest change hides the directive; the quest comes before the earlier mail; its click turns the toggle on and opens the quests page.
+	// A quest change hides the directive; the quest comes before the earlier mail; its click turns the toggle on and opens the quests page.
 	[Fact]
 	public void QuestPopupOpensTheQuestsPage()
 	{
@@ -106,7 +106,7 @@ public class ClockPopupTests : Harness
 		Assert.True(Shown("common"));
 	}
 
-	// Job 10: queued together, a directive comes before a quest; a finished quest shows the complete title and, without header, its description.
+	// Queued together, a directive comes before a quest; a finished quest shows the complete title and, without header, its description.
 	[Fact]
 	public void DirectiveBeforeQuestAndCompleteQuest()
 	{

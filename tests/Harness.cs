@@ -1,4 +1,4 @@
-// The shared test setup (DESIGN §6): one world, run one test at a time, each on a fresh main menu and saves folder.
+// The shared test setup: one world, run one test at a time, each on a fresh main menu and saves folder.
 using System;
 using System.IO;
 using UnityEngine;

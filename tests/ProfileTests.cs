@@ -28,7 +28,7 @@ public class ProfileTests : Harness
 
 	static string Shown() => Get<Text>("menu/profile_name").text;
 
-	// Job 1: with no profile the new-profile window opens without cancel; a typed name + OK makes the current profile.
+	// With no profile the new-profile window opens without cancel; a typed name + OK makes the current profile.
 	[Fact]
 	public void CreatedProfileIsOnDiskAndReadBackAsCurrent()
 	{
@@ -48,7 +48,7 @@ public class ProfileTests : Harness
 		Assert.Equal(folder, profiles.GetCurrentProfile().folderName);
 	}
 
-	// Job 1 rules: an empty name does nothing; Show() fills DefaultName, with cancel, on the close stack; a taken name shows "already exists".
+	// An empty name does nothing; Show() fills DefaultName, with cancel, on the close stack; a taken name shows "already exists".
 	[Fact]
 	public void NewProfileRules()
 	{
@@ -63,7 +63,7 @@ public class ProfileTests : Harness
 		Assert.Single(Directory.GetDirectories(SaveLoadManager.m_Path));
 	}
 
-	// Job 2: the list shows every profile (newest first), past a folder without a profile file; a clicked row becomes current and the window closes.
+	// The list shows every profile (newest first), past a folder without a profile file; a clicked row becomes current and the window closes.
 	[Fact]
 	public void ChosenRowBecomesCurrent()
 	{
@@ -79,7 +79,7 @@ public class ProfileTests : Harness
 		Assert.False(Find("menu/ProfilesWindow").activeSelf);
 	}
 
-	// Job 2 rule: the add button hides once there are 15 profiles.
+	// The add button hides once there are 15 profiles.
 	[Fact]
 	public void AddButtonHidesAtFifteen()
 	{
@@ -91,7 +91,7 @@ public class ProfileTests : Harness
 		Assert.False(Find("menu/ProfilesWindow/add").activeSelf);
 	}
 
-	// Job 3: a row's rename button fills in the name; a new name renames the file, keeping "current".
+	// A row's rename button fills in the name; a new name renames the file, keeping "current".
 	[Fact]
 	public void RenamedProfileKeepsCurrent()
 	{
@@ -105,7 +105,7 @@ public class ProfileTests : Harness
 		Assert.False(Find("menu/RenameProfileWindow").activeSelf);
 	}
 
-	// Job 3 rules: a taken name, its own included, shows "already exists"; empty does nothing; another row stays not current.
+	// A taken name, its own included, shows "already exists"; empty does nothing; another row stays not current.
 	[Fact]
 	public void RenameRules()
 	{
@@ -122,7 +122,7 @@ public class ProfileTests : Harness
 		Assert.Equal(new[] { "Dan" }, FileOf("Dan"));
 	}
 
-	// Job 4 and RealDeletionOfProfile: deleting keeps the same profile selected; deleting the current one selects the previous; the last one stays.
+	// RealDeletionOfProfile: deleting keeps the same profile selected; deleting the current one selects the previous; the last one stays.
 	[Fact]
 	public void DeletionKeepsSelection()
 	{
@@ -141,7 +141,7 @@ public class ProfileTests : Harness
 		Assert.Equal(new[] { "Bob", "current" }, FileOf("Bob"));
 	}
 
-	// Job 5: the start applies the current profile's GameSettings.ini; missing values leave the defaults.
+	// The start applies the current profile's GameSettings.ini; missing values leave the defaults.
 	[Fact]
 	public void SettingsAppliedAtStart()
 	{
@@ -174,7 +174,7 @@ public class ProfileTests : Harness
 		Host.Frame();
 	}
 
-	// Job 5 rule: nothing in a start writes v.vld; onPurchase writes it, and ReadProfileInfo calls onPurchase once it exists.
+	// Nothing in a start writes v.vld; onPurchase writes it, and ReadProfileInfo calls onPurchase once it exists.
 	[Fact]
 	public void PurchaseMark()
 	{

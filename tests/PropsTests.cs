@@ -18,7 +18,7 @@ public class PropsTests : Harness
 
 	static void Rent2() => Run("click world/apartment_2/label/rent_button", "click gui/rent/rent_button", "click gui/rent/close");
 
-	// Job 13: search lists, take moves, walking off closes the list; money turns into blackmail money after 0.5 s; occupied+locked: only FullAccess goes.
+	// Search lists, take moves, walking off closes the list; money turns into blackmail money after 0.5 s; occupied+locked: only FullAccess goes.
 	[Fact]
 	public void SearchTakeAndMoney()
 	{
@@ -47,7 +47,7 @@ public class PropsTests : Harness
 		Assert.False(Find("gui/props").activeSelf);
 	}
 
-	// Job 13, theft: first asks $9141; once per item and visit; daily*global > StealLimit: items leave, penalty, alarm, escort.
+	// Theft: first asks $9141; once per item and visit; daily*global > StealLimit: items leave, penalty, alarm, escort.
 	[Fact]
 	public void TheftLimitEscortsPlayerOut()
 	{
@@ -73,7 +73,7 @@ public class PropsTests : Harness
 		Assert.Equal(new Vector3(9.5f, 18.5f, 0), Player.instance.transform.position);
 	}
 
-	// Job 13: broken table shows its icon; Repair uses one wrench, roomers look; breaking needs roomers; RemoveBox.
+	// Broken table shows its icon; Repair uses one wrench, roomers look; breaking needs roomers; RemoveBox.
 	[Fact]
 	public void BrokeRepairAndRemoveBox()
 	{
@@ -108,7 +108,7 @@ public class PropsTests : Harness
 		Assert.Empty(box.Inventory);
 	}
 
-	// Job 15: camera install/uninstall; occupied+locked: only FullAccess goes; the tap's action runs.
+	// Camera install/uninstall; occupied+locked: only FullAccess goes; the tap's action runs.
 	[Fact]
 	public void SpyDevices()
 	{
@@ -135,7 +135,7 @@ public class PropsTests : Harness
 		Assert.NotNull(Held("spy_tap"));
 	}
 
-	// Job 16: AddPoster hangs one poster unit and discards the old poster; RemovePoster puts it back.
+	// AddPoster hangs one poster unit and discards the old poster; RemovePoster puts it back.
 	[Fact]
 	public void Posters()
 	{
@@ -151,7 +151,7 @@ public class PropsTests : Harness
 		Assert.Equal("poster", Assert.Single(Player.instance.inventory).name);
 	}
 
-	// Job 17: mailbox lists letters; phone in use until the dialogue ends; worktable opens.
+	// Mailbox lists letters; phone in use until the dialogue ends; worktable opens.
 	[Fact]
 	public void MailboxPhoneWorktable()
 	{

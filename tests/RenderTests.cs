@@ -7,7 +7,7 @@ public class RenderTests : Harness
 {
 	static void Start() => Run("click menu/new_game", "wait 0.5", "click cutscene/skip", "wait 1");
 
-	// Job 21: before drawing, each attachment gets a region with its override material or the original one.
+	// Before drawing, each attachment gets a region with its override material or the original one.
 	[Fact]
 	public void SpineAttachmentsGetOverrideMaterials()
 	{
@@ -15,7 +15,7 @@ public class RenderTests : Harness
 		Assert.Contains("skeleton = [head: region of head_glow (UnityEngine.Material), coat: region of atlas (UnityEngine.Material), cape: region of atlas", Run("inspect world/spine_figure"));
 	}
 
-	// Job 21: rebuilt only when the slot count changes, else reapplied only with _updateEachFrame, to each slot's own attachment; meshes only with renderMeshes.
+	// Rebuilt only when the slot count changes, else reapplied only with _updateEachFrame, to each slot's own attachment; meshes only with renderMeshes.
 	[Fact]
 	public void OverridesRebuildOnCountChangeAndSkipMeshes()
 	{
@@ -52,7 +52,7 @@ public class RenderTests : Harness
 		Assert.Equal((applied, hatRegion), (head.RendererObject, hat.RendererObject));
 	}
 
-	// Job 22: the particles keep simulating by unscaled time while the game is paused.
+	// The particles keep simulating by unscaled time while the game is paused.
 	[Fact]
 	public void ParticlesRunWhilePaused()
 	{

@@ -8,7 +8,7 @@ public class RentTests : Harness
 
 	static void Start(params string[] more) => Run([.. new[] { "click menu/new_game", "wait 0.5", "click cutscene/skip", "wait 1" }, .. more]);
 
-	// Job 19: the empty apartment's label opens the ads; Rent moves the ad's NPCs in and closes the window.
+	// The empty apartment's label opens the ads; Rent moves the ad's NPCs in and closes the window.
 	[Fact]
 	public void RentingMovesTheAdsNpcsIn()
 	{

@@ -19,7 +19,7 @@ public class ReportTests : Harness
 
 	static bool On(string step) => Find(W + "tutorial/" + step).activeSelf;
 
-	// Job 20: evidence dragged in, every field chosen, Send files a right report and opens the book at the results page.
+	// Evidence dragged in, every field chosen, Send files a right report and opens the book at the results page.
 	[Fact]
 	public void SentReportIsJudgedAndShownInTheBook()
 	{

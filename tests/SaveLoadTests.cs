@@ -46,7 +46,7 @@ public class SaveLoadTests : Harness
 		if (f != null) f.SetValue(o, value); else o.GetType().GetProperty(name, all).SetValue(o, value);
 	}
 
-	// Job 6: new game resets VERSION and loads the cutscene behind the loading screen (progress, mixers at -80, then back); skip loads main_screen the same way.
+	// New game resets VERSION and loads the cutscene behind the loading screen (progress, mixers at -80, then back); skip loads main_screen the same way.
 	[Fact]
 	public void NewGameLoadsBehindTheLoadingScreen()
 	{
@@ -68,7 +68,7 @@ public class SaveLoadTests : Harness
 		Assert.True(Find("world/box") && !Host.Find("cutscene"));
 	}
 
-	// Job 7: the save button writes <guid>.bin (meta) and <guid>.data (every handler's queue) in the profile's folder; OnNewSave fires once; a second save writes over them.
+	// The save button writes <guid>.bin (meta) and <guid>.data (every handler's queue) in the profile's folder; OnNewSave fires once; a second save writes over them.
 	[Fact]
 	public void SaveWritesMetaAndData()
 	{
@@ -87,7 +87,7 @@ public class SaveLoadTests : Harness
 		Assert.Equal(files, Files());
 	}
 
-	// Job 8: new game → remove the box → save → start again → continue: the box is still removed.
+	// New game → remove the box → save → start again → continue: the box is still removed.
 	[Fact]
 	public void ContinueBringsBackTheSavedGame()
 	{
@@ -103,7 +103,7 @@ public class SaveLoadTests : Harness
 		Assert.True(Find("world/cabinet").activeSelf);
 	}
 
-	// Job 8 rule: every handler gets its values back in order: a save right after loading equals the save loaded, though the game changed in between;
+	// Every handler gets its values back in order: a save right after loading equals the save loaded, though the game changed in between;
 	// funds, quest, renting, report, directives, mail, camera, poster and an NPC's stock come back as play left them.
 	[Fact]
 	public void LoadGivesEveryHandlerItsValues()
@@ -164,7 +164,7 @@ public class SaveLoadTests : Harness
 		Assert.Equal(saved, File.ReadAllText(Data()));
 	}
 
-	// Job 7 rule: a handler whose id is taken is logged and its queue dropped.
+	// A handler whose id is taken is logged and its queue dropped.
 	[Fact]
 	public void DuplicateIdIsLoggedAndDropped()
 	{
@@ -180,7 +180,7 @@ public class SaveLoadTests : Harness
 		Assert.Equal(6, Read(Data())["box"].Count);
 	}
 
-	// Job 8 rules: GetSaves lists valid saves of the current profile, newest first, leaves out an unknown version and a corrupt meta file, moves stray .save/.jpg to OldSaves;
+	// GetSaves lists valid saves of the current profile, newest first, leaves out an unknown version and a corrupt meta file, moves stray .save/.jpg to OldSaves;
 	// Load(meta) without its data file loads nothing and hides the loading screen.
 	[Fact]
 	public void GetSavesRules()

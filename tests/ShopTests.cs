@@ -16,7 +16,7 @@ public class ShopTests : Harness
 
 	static string Text(string path) => Get<Text>(path).text;
 
-	// Job 18: the shop command opens the NPC's shop; buying moves a unit to the player for its price.
+	// The shop command opens the NPC's shop; buying moves a unit to the player for its price.
 	[Fact]
 	public void DialogueOpensShopAndBuyingSells()
 	{

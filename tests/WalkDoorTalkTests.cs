@@ -13,7 +13,7 @@ public class WalkDoorTalkTests : Harness
 	static void Start() => Run("click menu/new_game", "wait 0.5", "click cutscene/skip", "wait 1");
 	static string Rows() => string.Join(",", Find("gui/actions/list").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
 
-	// Job 11: a floor tap walks, the skeleton faces the walking side; a second tap near the same spot runs, a far one walks.
+	// A floor tap walks, the skeleton faces the walking side; a second tap near the same spot runs, a far one walks.
 	[Fact]
 	public void TapWalksAndSecondNearTapRuns()
 	{
@@ -30,7 +30,7 @@ public class WalkDoorTalkTests : Harness
 		Assert.Equal(new Vector3(2, 10, 0), At);
 	}
 
-	// Job 11: the menu lists the actions whose item is held; a chosen one walks to the nearest waypoint, lasts its Duration, then acts; a tap elsewhere cancels it.
+	// The menu lists the actions whose item is held; a chosen one walks to the nearest waypoint, lasts its Duration, then acts; a tap elsewhere cancels it.
 	[Fact]
 	public void ChosenActionWalksActsAfterItsDurationUnlessCancelled()
 	{
@@ -51,7 +51,7 @@ public class WalkDoorTalkTests : Harness
 		Assert.True(door.KnockKnock);
 	}
 
-	// Jobs 11, 12: a BlockClicks action releases its own lock once, also when its target turns unavailable on arrival.
+	// A BlockClicks action releases its own lock once, also when its target turns unavailable on arrival.
 	[Fact]
 	public void BlockClicksReleasesItsLockOnce()
 	{
@@ -66,7 +66,7 @@ public class WalkDoorTalkTests : Harness
 		Assert.False(Get<Apartment>("world/apartment_1").Access);
 	}
 
-	// Job 12: unlock locks clicks, lets the player through and targets the player until the dark zone shows; the door and apartment triggers open, close and set CurrentApartment.
+	// Unlock locks clicks, lets the player through and targets the player until the dark zone shows; the door and apartment triggers open, close and set CurrentApartment.
 	[Fact]
 	public void UnlockedDoorOpensAndClosesAsThePlayerWalksThrough()
 	{
@@ -94,7 +94,7 @@ public class WalkDoorTalkTests : Harness
 		Assert.True(P.CurrentApartment == null && !apt.Access && !door.FullPermission);
 	}
 
-	// Job 12: unlock needs someone living there, knock needs a rented apartment and sets KnockKnock only with Settlers; peep shows a growing cone, cancelling hides it.
+	// Unlock needs someone living there, knock needs a rented apartment and sets KnockKnock only with Settlers; peep shows a growing cone, cancelling hides it.
 	[Fact]
 	public void DoorActionsFollowTheirConditions()
 	{
@@ -118,7 +118,7 @@ public class WalkDoorTalkTests : Harness
 		Assert.False(door.PeepCone.activeSelf);
 	}
 
-	// Job 14: a tap on Ivan walks there and runs his dialogue line by line with its commands; the end releases time, camera and movement; busy in his shop, he only thinks.
+	// A tap on Ivan walks there and runs his dialogue line by line with its commands; the end releases time, camera and movement; busy in his shop, he only thinks.
 	[Fact]
 	public void TalkRunsTheDialogueAndReleasesAtTheEnd()
 	{
@@ -144,7 +144,7 @@ public class WalkDoorTalkTests : Harness
 		Assert.Equal((true, new Vector3(18.5f, 7, 0), false), (Find("world/apartment_1/ivan/thought").activeSelf, At, line.isActiveAndEnabled));
 	}
 
-	// Job 14: an unavailable NPC shows its thought and nothing starts; once free she talks and is released at the end.
+	// An unavailable NPC shows its thought and nothing starts; once free she talks and is released at the end.
 	[Fact]
 	public void UnavailableNpcOnlyThinksAndTalkReleasesTheNpc()
 	{
@@ -160,7 +160,7 @@ public class WalkDoorTalkTests : Harness
 		Assert.True(!olga.IsPaused() && P.Interlocutor == null);
 	}
 
-	// Job 14: unknown items and bad numbers are logged and skipped; nopenalties clears the penalties.
+	// Unknown items and bad numbers are logged and skipped; nopenalties clears the penalties.
 	[Fact]
 	public void BadDialogueCommandsAreLoggedAndSkipped()
 	{

@@ -1,4 +1,4 @@
-// Stand-in for the Unity player: the frame loop and the typed commands that play the game (DESIGN §2, §6).
+// Stand-in for the Unity player: the frame loop and the typed commands that play the game.
 using System;
 using System.Collections;
 using System.Collections.Generic;
